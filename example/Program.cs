@@ -28,6 +28,15 @@ public static class Program
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
+    /// <summary>Deals damage to every zombie in play, as the player would.</summary>
+    public static void Hit(float damage)
+    {
+        foreach (Health zombie in Object.FindObjectsOfType<Health>())
+        {
+            zombie.TakeDamage(damage);
+        }
+    }
+
     private static void Main()
     {
         GameObject left = new GameObject();
@@ -44,10 +53,7 @@ public static class Program
         {
             if (line.StartsWith("hit "))
             {
-                foreach (Health zombie in Object.FindObjectsOfType<Health>())
-                {
-                    zombie.TakeDamage(float.Parse(line.Substring(4)));
-                }
+                Hit(float.Parse(line.Substring(4)));
             }
 
             MonoBehaviour.RunFrame(line);

@@ -21,11 +21,7 @@ public class WaveManagerTests : System.IDisposable
 
     private static void KillAll()
     {
-        foreach (Health zombie in InPlay())
-        {
-            zombie.TakeDamage(1000);
-        }
-
+        Program.Hit(1000);
         MonoBehaviour.RunFrame();
     }
 

@@ -81,10 +81,11 @@ public class GameObject : Object
     public void SetActive(bool value)
     {
         activeSelf = value;
+        if (!value) return;
 
         foreach (MonoBehaviour component in components.ToArray())
         {
-            if (value) component.Wake();
+            component.Wake();
         }
     }
 
